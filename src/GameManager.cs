@@ -48,7 +48,7 @@ public class GameManager : SmartSingleton<GameManager>
     private void Start()
     {
         // An inactive copy taken before any boost, so ResetPlayer can restore the starting
-        // MaxValue.
+        // MaxValue and sword damage.
         PlayerClone = Instantiate(Player);
         PlayerClone.gameObject.SetActive(false);
 
@@ -183,19 +183,21 @@ public class GameManager : SmartSingleton<GameManager>
 
     private void ResetPlayer()
     {
-        // The clone's MaxValue undoes ApplyBoost stacks from earlier runs.
+        // The clone's MaxValue and sword damage undo ApplyBoost stacks from earlier runs.
         var activeHealth = Player.GetComponent<Health>();
         var cloneHealth = PlayerClone.GetComponent<Health>();
         activeHealth.MaxValue = cloneHealth.MaxValue;
+        Player.Sword.Damage = PlayerClone.Sword.Damage;
         activeHealth.ResetHealth();
         Player.ResetAttack();
     }
 
     public void NextRoom()
     {
-        // This drops every death handler, including DestroyBullets. Objects in the new room
-        // subscribe again in their own Start.
+        // This drops the old room's death handlers; DestroyBullets is subscribed again. Objects in
+        // the new room subscribe again in their own Start.
         Player.OnDeathAction = null;
+        Player.OnDeathAction += DestroyBullets;
         if (activeRoom != null)
         {
             Destroy(activeRoom.gameObject);

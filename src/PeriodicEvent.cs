@@ -18,6 +18,7 @@ public class PeriodicEvent : MonoBehaviour
 
     private void Start()
     {
+        audioSource = GetComponent<AudioSource>();
         // The first event waits twice Timer: with 5 and Variation 1 that is 9 to 11 seconds. Later
         // events wait 4 to 6.
         time = 2 * Timer + Random.Range(-Variation, Variation);

@@ -96,6 +96,7 @@ public class ShipBoss : Enemy
     }
 
     public void ResetShip() {
+        Phase = 0;
         health.MaxValue = normalHealth;
         health.ResetHealth();
         for (int i = 0; i < cannons.Count; i++) {

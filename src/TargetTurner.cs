@@ -15,7 +15,7 @@ public class TargetTurner : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        lastOrientation = RightOriented;
+        lastOrientation = true;
     }
 
     public void Toggle(bool toggle) {
@@ -38,8 +38,8 @@ public class TargetTurner : MonoBehaviour
             if (newOrientation != lastOrientation) {
                 lastOrientation = newOrientation;
                 var s = gameObject.transform.localScale;
-                // Negates the scale only on a change, so it toggles. lastOrientation starts as
-                // RightOriented, which assumes the sprite begins unflipped.
+                // Negates the scale only on a change, so it toggles. lastOrientation starts true,
+                // which assumes the sprite begins unflipped.
                 gameObject.transform.localScale = new Vector3(-s.x, s.y, s.z);
             }
         } else {
