@@ -14,18 +14,6 @@ public class CombatTests : World
         return bullet;
     }
 
-    private Shooter Turret(float x, float y)
-    {
-        var shooter = Add<Shooter>(x, y);
-        shooter.SpawnPoint = shooter.gameObject;
-        shooter.BulletPrefab = Scene.BulletPrefab;
-        shooter.TimeInBetween = 1;
-        shooter.DelayFirstShot = 0.5f;
-        shooter.BulletSpeed = 4;
-        shooter.BulletDamage = 3;
-        return shooter;
-    }
-
     [Fact]
     public void TheDamageZoneHurtsEveryIntervalWhileThePlayerIsInside()
     {

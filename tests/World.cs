@@ -43,6 +43,19 @@ public abstract class World
         Run(0.02f);
     }
 
+    /// <summary>A cannon firing from itself every second, first after half a second.</summary>
+    protected Shooter Turret(float x, float y)
+    {
+        var shooter = Add<Shooter>(x, y);
+        shooter.SpawnPoint = shooter.gameObject;
+        shooter.BulletPrefab = Scene.BulletPrefab;
+        shooter.TimeInBetween = 1;
+        shooter.DelayFirstShot = 0.5f;
+        shooter.BulletSpeed = 4;
+        shooter.BulletDamage = 3;
+        return shooter;
+    }
+
     /// <summary>Puts the mouse over a world point of the example's camera.</summary>
     protected static void Aim(float x, float y) => Input.mousePosition = new Vector3(640 + (x - 7) * 45, 360 + y * 45);
 
