@@ -148,11 +148,7 @@ namespace UnityEngine
         private Material instance;
 
         /// <summary>This renderer's own material instance.</summary>
-        public Material material
-        {
-            get => instance ?? (instance = new Material());
-            set => instance = value;
-        }
+        public Material material => instance ?? (instance = new Material());
     }
 
     public class SpriteRenderer : Renderer
@@ -172,7 +168,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var value) && (bool)value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var value) ? (float)value : 0;
     }
 
     /// <summary>A named blank placeholder: the game's art and sound are not part of its scripts.</summary>

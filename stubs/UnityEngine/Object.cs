@@ -21,7 +21,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -47,8 +46,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         private bool activeSelfValue = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -139,11 +136,7 @@ namespace UnityEngine
         private Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent
-        {
-            get => parentValue;
-            set => SetParent(value);
-        }
+        public Transform parent => parentValue;
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -234,9 +227,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
