@@ -19,6 +19,7 @@ public static class Program
         var scene = GameScene.Build();
         bool moving = false;
         PlayerLoop.Step(FrameTime);
+        PlayerLoop.Step(FrameTime);
         Console.WriteLine(Status(scene));
 
         string line;
@@ -81,7 +82,7 @@ public static class Program
                         throw new FormatException("unknown command");
                 }
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidOperationException || e is System.Collections.Generic.KeyNotFoundException)
+            catch (Exception e)
             {
                 Console.WriteLine($"? {line}: {e.Message}");
                 continue;
