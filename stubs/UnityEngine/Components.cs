@@ -75,6 +75,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The colliders of these objects leave their triggers.</summary>
+        internal static void Leave(List<GameObject> objects)
+        {
+            Colliders.Where(c => objects.Contains(c.gameObject)).ToList().ForEach(Remove);
+        }
+
         internal static void Clear()
         {
             Colliders.Clear();
