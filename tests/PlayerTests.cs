@@ -44,7 +44,7 @@ public class PlayerTests : World
     public void HeldFireSwingsTowardTheMouseAndTheSwordHurtsWithKnockbackAway()
     {
         StartGame();
-        var target = Make("Target", 0, 1.3f);
+        var target = Make("Target", 0, 1.8f);
         GameScene.TagAs(target, Tag.ObjectCategory.Enemy);
         GameScene.Box(target, 1, 1);
         var hits = target.AddComponent<Target>().Hits;

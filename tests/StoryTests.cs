@@ -69,6 +69,7 @@ public class StoryTests : World
         Manager.SpawnNPC(Vector3.zero);
         var text = Dialogue();
         var cutscene = Cutscene<Cutscene1>(text, "Hello");
+        cutscene.DialogueParts[0].Dialogues.Add(new Cutscene.DialoguePart { TextController = text, Dialogue = "Bye" });
         cutscene.CameraZoom = 3;
         cutscene.transform.position = new Vector3(3, 0);
         GameScene.Box(cutscene.gameObject, 1, 4);
@@ -82,6 +83,8 @@ public class StoryTests : World
         Run(1.1f);
         Assert.Equal("Hello", Text(text));
         Run(0.5f);
+        Assert.Equal("Bye", Text(text));
+        Run(1);
         Assert.Equal(0, camera.Priority);
         Assert.True(Scene.PlayerInput.inputIsActive && Manager.activeNPCs[0].on);
         Assert.False(cutscene.gameObject.activeSelf);

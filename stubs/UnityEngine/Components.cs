@@ -87,14 +87,27 @@ namespace UnityEngine
             contacts.Clear();
         }
 
+        /// <summary>Separating-axis test of two boxes turned by their rotation about z.</summary>
         private static bool Overlap(Collider2D a, Collider2D b)
         {
-            var boxA = (BoxCollider2D)a;
-            var boxB = (BoxCollider2D)b;
-            Vector2 scaleA = a.transform.lossyScale, scaleB = b.transform.lossyScale;
             Vector2 distance = a.transform.position - b.transform.position;
-            return Mathf.Abs(distance.x) * 2 < Mathf.Abs(boxA.size.x * scaleA.x) + Mathf.Abs(boxB.size.x * scaleB.x)
-                && Mathf.Abs(distance.y) * 2 < Mathf.Abs(boxA.size.y * scaleA.y) + Mathf.Abs(boxB.size.y * scaleB.y);
+            foreach (var collider in new[] { a, b })
+            {
+                float angle = collider.transform.eulerAngles.z * Mathf.Deg2Rad;
+                foreach (var axis in new[] { new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)), new Vector2(-Mathf.Sin(angle), Mathf.Cos(angle)) })
+                {
+                    if (Mathf.Abs(distance.x * axis.x + distance.y * axis.y) >= Reach(a, axis) + Reach(b, axis)) return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Half of a box's extent along a unit axis.</summary>
+        private static float Reach(Collider2D collider, Vector2 axis)
+        {
+            Vector2 size = ((BoxCollider2D)collider).size, scale = collider.transform.lossyScale;
+            float angle = collider.transform.eulerAngles.z * Mathf.Deg2Rad, cos = Mathf.Cos(angle), sin = Mathf.Sin(angle);
+            return (Mathf.Abs(size.x * scale.x * (cos * axis.x + sin * axis.y)) + Mathf.Abs(size.y * scale.y * (cos * axis.y - sin * axis.x))) / 2;
         }
 
         private static void Notify((Collider2D, Collider2D) pair, string message)

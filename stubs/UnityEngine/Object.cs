@@ -223,6 +223,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal double resumeAt;
+        internal long waitOrder;
         internal int frame;
         internal bool done;
     }
