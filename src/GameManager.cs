@@ -99,7 +99,7 @@ public class GameManager : SmartSingleton<GameManager>
     public void ToMainMenu()
     {
         MainScreen.SetActive(true);
-        PauseScreen.SetActive(false);
+        TogglePause(false);
         Player.gameObject.SetActive(false);
         PlayerUI.SetActive(false);
         Destroy(activeRoom.gameObject);

@@ -79,6 +79,7 @@ public class Spawner : MonoBehaviour
         for (int i = transform.childCount - 1; i >= 0; i--) {
             Destroy(transform.GetChild(i).gameObject);
         }
+        waveNumber = 0;
         boxCol.enabled = true;
     }
 

@@ -151,17 +151,37 @@ public class CombatTests : World
     }
 
     [Fact]
-    public void ThePlayersDeathClearsTheWaveAndReopensTheSpawner()
+    public void ThePlayersDeathClearsTheWaveAndReopensTheSpawnerAtItsFirstWave()
     {
         StartGame();
         var spawner = Object.FindObjectOfType<Spawner>();
+        spawner.Waves.Add(new Spawner.Wave { Enemies = new List<Spawner.Wave.EnemyData> { new Spawner.Wave.EnemyData { enemy = Scene.EnemyPrefab } } });
+        int finished = 0;
+        spawner.OnFinish.AddListener(() => finished++);
+        void Kill(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                spawner.GetComponentInChildren<Enemy>().Hurt(100, 0, Vector2.zero);
+                Run(0.04f);
+            }
+        }
         Player.transform.position = new Vector3(6.8f, 0);
-        Run(0.02f);
+        Run(0.04f);
         Assert.False(spawner.GetComponent<BoxCollider2D>().enabled);
+        Kill(2);
         Player.Hurt(100);
         Run(1.2f);
         Assert.Equal(0, spawner.transform.childCount);
         Assert.True(spawner.GetComponent<BoxCollider2D>().enabled);
+
+        Player.transform.position = new Vector3(6.8f, 0);
+        Run(0.04f);
+        Assert.Equal(2, spawner.transform.childCount);
+        Kill(2);
+        Assert.Equal((1, 0), (spawner.transform.childCount, finished));
+        Kill(1);
+        Assert.Equal(1, finished);
     }
 
     [Fact]

@@ -88,7 +88,11 @@ public class GameManagerTests : World
         Assert.False(Manager.PauseScreen.activeSelf);
         Assert.Equal(1, Time.timeScale);
         Press(KeyCode.Escape);
+        Manager.ToMainMenu();
+        Manager.StartNewGame();
+        Press(KeyCode.Escape);
         Assert.True(Manager.PauseScreen.activeSelf);
+        Assert.Equal(0, Time.timeScale);
     }
 
     [Fact]
