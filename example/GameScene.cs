@@ -58,10 +58,10 @@ public class GameScene
         scene.Button("play", manager.MainScreen, manager.StartSelectedLevel);
         scene.Button("resume", manager.PauseScreen, () => manager.TogglePause(false));
         scene.Button("menu", manager.PauseScreen, manager.ToMainMenu);
-        manager.level = scene.LabelledSlider("level", manager.MainScreen, 1);
-        manager.greg = scene.LabelledSlider("greg", manager.MainScreen, 1);
-        manager.jack = scene.LabelledSlider("jack", manager.MainScreen, 1);
-        manager.general = scene.LabelledSlider("general", manager.MainScreen, 1);
+        manager.level = scene.LabelledSlider("level", manager.MainScreen, 1, 12);
+        manager.greg = scene.LabelledSlider("greg", manager.MainScreen, 0, 1);
+        manager.jack = scene.LabelledSlider("jack", manager.MainScreen, 0, 1);
+        manager.general = scene.LabelledSlider("general", manager.MainScreen, 0, 1);
 
         scene.Mixer = new AudioMixer { name = "Mixer" };
         scene.Mixer.ExposeParameter("Music", -6);
@@ -73,6 +73,7 @@ public class GameScene
         foreach (var key in new[] { "Music", "Effects" })
         {
             var slider = scene.Sliders[key] = Make(key, scene.AudioUI.AudioPanel.transform).AddComponent<Slider>();
+            slider.minValue = 0.0001f;
             slider.gameObject.AddComponent<AudioSlider>().Key = key;
         }
 
@@ -92,6 +93,7 @@ public class GameScene
             manager.NPCs.Add(BuildCompanion(name, scene.Prefabs, scene.BulletPrefab));
         }
         manager.Rooms = new List<Room> { scene.BuildRoom1(), scene.BuildRoom2() };
+        for (int number = 3; number <= 12; number++) manager.Rooms.Add(scene.BuildRoom("Room" + number, number, 12));
         return scene;
     }
 
@@ -238,7 +240,10 @@ public class GameScene
         return room;
     }
 
-    /// <summary>A room template with its TeleportPoint at the origin, music, walls and a teleport at teleportX.</summary>
+    /// <summary>
+    /// A room template with its TeleportPoint at the origin, music, walls and a teleport at
+    /// teleportX; the last of the 12 rooms has no teleport.
+    /// </summary>
     private Room BuildRoom(string name, int number, float teleportX)
     {
         var room = Make(name, Prefabs).AddComponent<Room>();
@@ -247,8 +252,10 @@ public class GameScene
         room.RoomAudio = Clip(name + " music");
         room.PlayOnEnter = true;
         room.TeleportPoint = Make("TeleportPoint", room.transform);
-        var teleport = Make("Teleport", room.transform, teleportX, 0).AddComponent<Teleport>();
-        Box(teleport.gameObject, 1.5f, 4);
+        if (number < 12)
+        {
+            Box(Make("Teleport", room.transform, teleportX, 0), 1.5f, 4).gameObject.AddComponent<Teleport>();
+        }
         foreach (var (x, y, w, h) in new[] { (-3f, 0f, 1f, 14f), (teleportX + 3, 0f, 1f, 14f), (teleportX / 2, 6f, teleportX + 7, 1f), (teleportX / 2, -6f, teleportX + 7, 1f) })
         {
             TagAs(Box(Make("Wall", room.transform, x, y), w, h).gameObject, Tag.ObjectCategory.Tilemap);
@@ -261,13 +268,16 @@ public class GameScene
         Buttons[name] = (Make(name + "Button", screen.transform), click);
     }
 
-    /// <summary>A slider with a SliderListener label that shows its value.</summary>
-    private Slider LabelledSlider(string name, GameObject screen, float value)
+    /// <summary>A slider of whole numbers from min to max, at 1, with a SliderListener label that shows its value.</summary>
+    private Slider LabelledSlider(string name, GameObject screen, float min, float max)
     {
         var slider = Sliders[name] = Make(name, screen.transform).AddComponent<Slider>();
-        slider.SetValueWithoutNotify(value);
+        slider.minValue = min;
+        slider.maxValue = max;
+        slider.wholeNumbers = true;
+        slider.SetValueWithoutNotify(1);
         var label = Make(name + "Label", slider.transform);
-        label.AddComponent<TextMeshProUGUI>().text = value.ToString();
+        label.AddComponent<TextMeshProUGUI>().text = "1";
         var listener = label.AddComponent<SliderListener>();
         listener.slider = slider;
         slider.onValueChanged.AddListener(_ => listener.UpdateValue());

@@ -96,7 +96,7 @@ public static class Program
 
     private static KeyCode Key(string word) => Enum.Parse<KeyCode>(word);
 
-    /// <summary>The screen's stand-in: time, screen, room, player, health, enemies, bullets, dialogue, music.</summary>
+    /// <summary>The screen's stand-in: time, screen, room, player, health, enemies, bullets, companions, dialogue, music.</summary>
     private static string Status(GameScene scene)
     {
         var manager = scene.Manager;
@@ -106,8 +106,8 @@ public static class Program
         var position = manager.Player.transform.position;
         var dialogue = room == null ? "" : string.Join(" ", room.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).Where(t => t != ""));
         var music = manager.GameAudio.isPlaying ? manager.GameAudio.clip.name : "-";
-        return string.Format(CultureInfo.InvariantCulture, "t={0:F2} screen={1} room={2} player=({3:F1}, {4:F1}) health={5}/{6} enemies={7} bullets={8} dialogue=\"{9}\" music={10}",
+        return string.Format(CultureInfo.InvariantCulture, "t={0:F2} screen={1} room={2} player=({3:F1}, {4:F1}) health={5}/{6} enemies={7} bullets={8} companions={9} dialogue=\"{10}\" music={11}",
             Time.time, screen, room == null ? "-" : manager.CurrentRoom.ToString(), position.x, position.y, health.Value, health.MaxValue,
-            room == null ? 0 : room.GetComponentsInChildren<Enemy>().Length, manager.BulletParent.transform.childCount, dialogue, music);
+            room == null ? 0 : room.GetComponentsInChildren<Enemy>().Length, manager.BulletParent.transform.childCount, manager.activeNPCs.Count, dialogue, music);
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -61,8 +60,7 @@ public class GameManagerTests : World
     {
         Scene = GameScene.Build();
         Run(0.04f);
-        Manager.Rooms[1].PlayOnEnter = false;
-        Manager.Rooms = Enumerable.Repeat(Manager.Rooms[1], 12).ToList();
+        Manager.Rooms[8].PlayOnEnter = false;
         Scene.Sliders["level"].value = 9;
         Scene.Sliders["greg"].value = 0;
         Assert.Equal("9", Scene.Sliders["level"].GetComponentInChildren<TextMeshProUGUI>().text);
@@ -70,10 +68,12 @@ public class GameManagerTests : World
         Manager.StartSelectedLevel();
 
         Assert.Equal(8, Manager.CurrentRoom);
-        Assert.Equal("Room2 music", Manager.GameAudio.clip.name);
+        Assert.Equal("Room9(Clone)", Object.FindObjectOfType<Room>().name);
+        Assert.Equal("Room9 music", Manager.GameAudio.clip.name);
         Assert.True(Manager.GameAudio.isPlaying);
         Assert.Equal((12, 3), (Player.GetComponent<Health>().MaxValue, Player.Sword.Damage));
-        Assert.Equal("Jack(Clone)", Assert.Single(Manager.activeNPCs).name);
+        var jack = Assert.Single(Manager.activeNPCs);
+        Assert.Equal(("Jack(Clone)", Player.gameObject), (jack.name, jack.FollowTarget));
     }
 
     [Fact]

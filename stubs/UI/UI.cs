@@ -18,21 +18,31 @@ namespace UnityEngine.UI
         [SerializeField]
         private float m_Value;
 
+        public float minValue;
+        public float maxValue = 1;
+        public bool wholeNumbers;
         public bool interactable = true;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        /// <summary>Raises onValueChanged when the value changes.</summary>
+        /// <summary>Kept within minValue..maxValue, whole when wholeNumbers is set; raises onValueChanged when it changes.</summary>
         public float value
         {
             get => m_Value;
             set
             {
+                value = Clamp(value);
                 if (m_Value == value) return;
                 m_Value = value;
                 onValueChanged.Invoke(value);
             }
         }
 
-        public void SetValueWithoutNotify(float input) => m_Value = input;
+        public void SetValueWithoutNotify(float input) => m_Value = Clamp(input);
+
+        private float Clamp(float input)
+        {
+            input = Math.Min(Math.Max(input, minValue), maxValue);
+            return wholeNumbers ? (float)Math.Round(input) : input;
+        }
     }
 }
