@@ -90,25 +90,25 @@ namespace UnityEngine
         /// <summary>Separating-axis test of two boxes turned by their rotation about z.</summary>
         private static bool Overlap(Collider2D a, Collider2D b)
         {
+            var boxes = new[] { Frame(a), Frame(b) };
             Vector2 distance = a.transform.position - b.transform.position;
-            foreach (var collider in new[] { a, b })
+            foreach (var axis in boxes.SelectMany(box => new[] { box.Right, box.Up }))
             {
-                float angle = collider.transform.eulerAngles.z * Mathf.Deg2Rad;
-                foreach (var axis in new[] { new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)), new Vector2(-Mathf.Sin(angle), Mathf.Cos(angle)) })
-                {
-                    if (Mathf.Abs(distance.x * axis.x + distance.y * axis.y) >= Reach(a, axis) + Reach(b, axis)) return false;
-                }
+                float reach = boxes.Sum(box => box.Half.x * Mathf.Abs(Dot(box.Right, axis)) + box.Half.y * Mathf.Abs(Dot(box.Up, axis)));
+                if (Mathf.Abs(Dot(distance, axis)) >= reach) return false;
             }
             return true;
         }
 
-        /// <summary>Half of a box's extent along a unit axis.</summary>
-        private static float Reach(Collider2D collider, Vector2 axis)
+        /// <summary>A box's edge directions in the world and its half size.</summary>
+        private static (Vector2 Right, Vector2 Up, Vector2 Half) Frame(Collider2D collider)
         {
-            Vector2 size = ((BoxCollider2D)collider).size, scale = collider.transform.lossyScale;
             float angle = collider.transform.eulerAngles.z * Mathf.Deg2Rad, cos = Mathf.Cos(angle), sin = Mathf.Sin(angle);
-            return (Mathf.Abs(size.x * scale.x * (cos * axis.x + sin * axis.y)) + Mathf.Abs(size.y * scale.y * (cos * axis.y - sin * axis.x))) / 2;
+            Vector2 size = ((BoxCollider2D)collider).size, scale = collider.transform.lossyScale;
+            return (new Vector2(cos, sin), new Vector2(-sin, cos), new Vector2(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y)) / 2);
         }
+
+        private static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
         private static void Notify((Collider2D, Collider2D) pair, string message)
         {
