@@ -277,7 +277,7 @@ public class GameScene
         slider.wholeNumbers = true;
         slider.SetValueWithoutNotify(1);
         var label = Make(name + "Label", slider.transform);
-        label.AddComponent<TextMeshProUGUI>().text = "1";
+        label.AddComponent<TextMeshProUGUI>().text = slider.value.ToString();
         var listener = label.AddComponent<SliderListener>();
         listener.slider = slider;
         slider.onValueChanged.AddListener(_ => listener.UpdateValue());
