@@ -33,8 +33,8 @@ public class AudioUIController : MonoBehaviour
 
     private void UpdateMixerValue(string key, float volume)
     {
-        // Linear to decibels: 0.5 gives about -6 dB.
-        Mixer.SetFloat(key, Mathf.Log10(volume) * 20.0f);
+        // Linear to decibels: 0.5 gives about -6 dB, and 0 gives the mixer's floor of -80 dB.
+        Mixer.SetFloat(key, Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20.0f);
     }
 
     public void ToggleVisibility()

@@ -59,6 +59,11 @@ public class CastleBoss : Enemy
     private void PlayerDeath()
     {
         activeFight = false;
+        // A teleport under way is stopped, so it can't move the general or turn his movement on
+        // after the reset; his sprite gets its own colour back.
+        StopAllCoroutines();
+        general.spriteRenderer.DOKill();
+        general.spriteRenderer.color = Color.white;
 
         general.transform.position = UpperSpot.transform.position;
         general.ToggleMovement(false);

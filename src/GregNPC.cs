@@ -52,8 +52,9 @@ public class GregNPC : NPC
     void Update()
     {
         selectAttackTarget -= Time.deltaTime;
-        // Retargets at most once per second, and only while enemies are in range.
-        if (enemies.Count > 0 && selectAttackTarget < 0)
+        // Retargets at most once per second, and only while enemies are in range or a target is
+        // held.
+        if ((enemies.Count > 0 || AttackTarget != null) && selectAttackTarget < 0)
         {
             // Unity's == treats destroyed enemies as null, so killed ones are pruned here.
             enemies.RemoveAll(e => e == null);
@@ -69,7 +70,7 @@ public class GregNPC : NPC
                 }
             }
 
-            // Null if every candidate was destroyed.
+            // Null if every candidate was destroyed or has left.
             AttackTarget = minDistance;
         }
 

@@ -80,6 +80,7 @@ public class Spawner : MonoBehaviour
             Destroy(transform.GetChild(i).gameObject);
         }
         waveNumber = 0;
+        saidDone = true;
         boxCol.enabled = true;
     }
 

@@ -94,6 +94,13 @@ public class BossTests : World
         Run(1.2f);
         Assert.Equal((0, 1), (castle.Phase, resets));
         Assert.Equal(castle.UpperSpot.transform.position, castle.general.transform.position);
+
+        castle.StartFight();
+        KillWave(castle);
+        Run(1);
+        Player.Hurt(100);
+        Run(2.5f);
+        Assert.Equal((castle.UpperSpot.transform.position, Color.white), (castle.general.transform.position, castle.general.spriteRenderer.color));
     }
 
     [Fact]

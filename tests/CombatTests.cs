@@ -156,8 +156,9 @@ public class CombatTests : World
         StartGame();
         var spawner = Object.FindObjectOfType<Spawner>();
         spawner.Waves.Add(new Spawner.Wave { Enemies = new List<Spawner.Wave.EnemyData> { new Spawner.Wave.EnemyData { enemy = Scene.EnemyPrefab } } });
-        int finished = 0;
+        int finished = 0, waves = 0;
         spawner.OnFinish.AddListener(() => finished++);
+        spawner.OnWaveDone.AddListener(() => waves++);
         void Kill(int count)
         {
             for (int i = 0; i < count; i++)
@@ -172,7 +173,7 @@ public class CombatTests : World
         Kill(2);
         Player.Hurt(100);
         Run(1.2f);
-        Assert.Equal(0, spawner.transform.childCount);
+        Assert.Equal((0, 1), (spawner.transform.childCount, waves));
         Assert.True(spawner.GetComponent<BoxCollider2D>().enabled);
 
         Player.transform.position = new Vector3(6.8f, 0);

@@ -43,6 +43,13 @@ public class StoryTests : World
         int health = near.Health;
         Run(2);
         Assert.Equal(health, near.Health);
+
+        Manager.ToggleNPCAttack(true);
+        near.transform.position = far.transform.position = new Vector3(40, 0);
+        Run(1.1f);
+        int shots = first.GetComponent<AudioSource>().OneShots.Count;
+        Run(3);
+        Assert.Equal(shots, first.GetComponent<AudioSource>().OneShots.Count);
     }
 
     [Fact]

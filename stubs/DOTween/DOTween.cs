@@ -41,6 +41,8 @@ namespace DG.Tweening
             }
         }
 
+        internal static void Kill(UnityEngine.Object target) => tweens.RemoveAll(t => ReferenceEquals(t.Target, target));
+
         internal static void Clear() => tweens.Clear();
     }
 
@@ -49,6 +51,9 @@ namespace DG.Tweening
         private static float Lerp(float from, float to, float t) => t >= 1 ? to : from + (to - from) * t;
 
         private static Color Lerp(Color from, Color to, float t) => new Color(Lerp(from.r, to.r, t), Lerp(from.g, to.g, t), Lerp(from.b, to.b, t), Lerp(from.a, to.a, t));
+
+        /// <summary>Stops the target's tweens where they are.</summary>
+        public static void DOKill(this Component target) => DOTween.Kill(target);
 
         public static void DOFade(this SpriteRenderer target, float endValue, float duration)
         {

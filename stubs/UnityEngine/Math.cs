@@ -162,6 +162,7 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Log10(float f) => (float)Math.Log10(f);
+        public static float Max(float a, float b) => Math.Max(a, b);
         public static int Clamp(int value, int min, int max) => Math.Min(Math.Max(value, min), max);
 
         /// <summary>Lerp along the shorter way round the circle.</summary>

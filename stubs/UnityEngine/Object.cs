@@ -216,6 +216,8 @@ namespace UnityEngine
 
         /// <summary>Runs the routine to its first yield at once; PlayerLoop resumes it.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
+
+        public void StopAllCoroutines() => PlayerLoop.StopAllCoroutines(this);
     }
 
     public sealed class Coroutine
