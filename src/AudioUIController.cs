@@ -6,12 +6,12 @@ public class AudioUIController : MonoBehaviour
     public GameObject AudioPanel;
     public AudioMixer Mixer;
 
-    private AudioSlider[] slider;
+    private AudioSlider[] sliders;
 
     private void Start()
     {
-        slider = GetComponentsInChildren<AudioSlider>();
-        foreach (var item in slider)
+        sliders = GetComponentsInChildren<AudioSlider>();
+        foreach (var item in sliders)
         {
             // Only parameters exposed on the mixer return true.
             if (Mixer.GetFloat(item.Key, out var initialMixerValue))

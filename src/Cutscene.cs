@@ -72,21 +72,21 @@ public abstract class Cutscene : MonoBehaviour
 
     protected void SetCamToPlayer() {
         Vector3 pos = SmartSingleton<GameManager>.Instance.StationaryCamera.transform.position;
-        Vector3 pos1 = SmartSingleton<GameManager>.Instance.Player.transform.position;
+        Vector3 playerPosition = SmartSingleton<GameManager>.Instance.Player.transform.position;
 
         // Only x and y are copied so the camera keeps its own z depth.
-        pos.x = pos1.x;
-        pos.y = pos1.y;
+        pos.x = playerPosition.x;
+        pos.y = playerPosition.y;
         SmartSingleton<GameManager>.Instance.StationaryCamera.transform.position = pos;
     }
 
     protected void SetCamToPoint()
     {
         Vector3 pos = SmartSingleton<GameManager>.Instance.StationaryCamera.transform.position;
-        Vector3 pos1 = CameraPoint.transform.position;
+        Vector3 pointPosition = CameraPoint.transform.position;
 
-        pos.x = pos1.x;
-        pos.y = pos1.y;
+        pos.x = pointPosition.x;
+        pos.y = pointPosition.y;
         SmartSingleton<GameManager>.Instance.StationaryCamera.transform.position = pos;
     }
 

@@ -11,9 +11,9 @@ public class Cutscene3 : Cutscene
         // Greg is optional; when present he is turned left and stopped.
         SetCamToPoint();
         if (Greg != null) { 
-            var greg = Greg.GetComponent<Animator>();
-            greg.SetTrigger("Left");
-            greg.SetBool("Stop", true);
+            var gregAnimator = Greg.GetComponent<Animator>();
+            gregAnimator.SetTrigger("Left");
+            gregAnimator.SetBool("Stop", true);
         }
 
         yield return new WaitForSeconds(1);

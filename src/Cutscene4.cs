@@ -21,12 +21,12 @@ public class Cutscene4 : Cutscene
         PlayerController player = SmartSingleton<GameManager>.Instance.Player;
 
 
-        var player1 = player.GetComponent<Animator>();
-        player1.SetTrigger("Right");
-        player1.SetBool("Stop", true);
-        var greg = Greg.GetComponent<Animator>();
-        greg.SetTrigger("Left");
-        greg.SetBool("Stop", true);
+        var playerAnimator = player.GetComponent<Animator>();
+        playerAnimator.SetTrigger("Right");
+        playerAnimator.SetBool("Stop", true);
+        var gregAnimator = Greg.GetComponent<Animator>();
+        gregAnimator.SetTrigger("Left");
+        gregAnimator.SetBool("Stop", true);
 
         yield return SmartSingleton<GameManager>.Instance.Blackout(true, .5f);
         Greg.transform.position = GregSpot.transform.position;

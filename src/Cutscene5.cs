@@ -20,17 +20,17 @@ public class Cutscene5 : Cutscene
 
         List<GameObject> spots = new List<GameObject>() { NPC1Spot, NPC2Spot, NPC3Spot };
         PlayerController player = SmartSingleton<GameManager>.Instance.Player;
-        var player1 = player.GetComponent<Animator>();
-        player1.SetTrigger("Right");
-        player1.SetBool("Stop", true);
+        var playerAnimator = player.GetComponent<Animator>();
+        playerAnimator.SetTrigger("Right");
+        playerAnimator.SetBool("Stop", true);
 
         var npcs = SmartSingleton<GameManager>.Instance.activeNPCs;
         // spots holds three entries, so more than three active NPCs would index past its end.
         for (int i = 0; i < npcs.Count; i++)
         {
-            var greg = npcs[i].GetComponent<Animator>();
-            greg.SetTrigger("Right");
-            greg.SetBool("Stop", true);
+            var npcAnimator = npcs[i].GetComponent<Animator>();
+            npcAnimator.SetTrigger("Right");
+            npcAnimator.SetBool("Stop", true);
             npcs[i].transform.position = spots[i].transform.position;
         }
         player.transform.position = PlayerSpot.transform.position;

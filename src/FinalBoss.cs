@@ -121,10 +121,10 @@ public class FinalBoss : Enemy
         spriteRenderer.DOFade(0, .1f);
         yield return new WaitForSeconds(.1f);
 
-        var move = Arena.size;
+        var arenaSize = Arena.size;
         // Random point inside the arena: size is halved and offset by the arena's transform,
         // ignoring the collider's offset; a 10 by 6 arena gives up to plus or minus 5 and 3.
-        transform.position = new Vector3(Random.Range(-move.x, move.x), Random.Range(-move.y, move.y)) / 2 + Arena.transform.position;
+        transform.position = new Vector3(Random.Range(-arenaSize.x, arenaSize.x), Random.Range(-arenaSize.y, arenaSize.y)) / 2 + Arena.transform.position;
         spriteRenderer.DOFade(1, .1f);
         yield return new WaitForSeconds(.05f);
 

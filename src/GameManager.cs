@@ -272,8 +272,8 @@ public class GameManager : SmartSingleton<GameManager>
     public void SpawnNPC(Vector3 position)
     {
         // Room 4 gives NPCs[0], rooms below 9 give NPCs[1], and all others give NPCs[2].
-        var randomNPC = CurrentRoom == 4 ? NPCs[0] : CurrentRoom < 9 ? NPCs[1] : NPCs[2];
-        var npc = Instantiate(randomNPC, position, Quaternion.identity, transform);
+        var npcPrefab = CurrentRoom == 4 ? NPCs[0] : CurrentRoom < 9 ? NPCs[1] : NPCs[2];
+        var npc = Instantiate(npcPrefab, position, Quaternion.identity, transform);
 
         // Companions form a chain: the first follows the player and each later one follows the
         // previous one.

@@ -59,19 +59,19 @@ public class GregNPC : NPC
             // Unity's == treats destroyed enemies as null, so killed ones are pruned here.
             enemies.RemoveAll(e => e == null);
             selectAttackTarget = 1f;
-            Enemy minDistance = null;
-            var minValue = float.PositiveInfinity;
+            Enemy nearestEnemy = null;
+            var minDistance = float.PositiveInfinity;
             foreach (var enemy in enemies)
             {
-                if ((enemy.transform.position - transform.position).magnitude < minValue)
+                if ((enemy.transform.position - transform.position).magnitude < minDistance)
                 {
-                    minDistance = enemy;
-                    minValue = (enemy.transform.position - transform.position).magnitude;
+                    nearestEnemy = enemy;
+                    minDistance = (enemy.transform.position - transform.position).magnitude;
                 }
             }
 
             // Null if every candidate was destroyed or has left.
-            AttackTarget = minDistance;
+            AttackTarget = nearestEnemy;
         }
 
         // Targeting keeps running while off; only shooting stops.

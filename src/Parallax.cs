@@ -20,9 +20,9 @@ public class Parallax : MonoBehaviour
     }
 
     public void FixedUpdate() {
-        var playerPosition2 = player.transform.position;
-        var changeInX = playerPosition2.x - playerPosition.x;
-        playerPosition = playerPosition2;
+        var newPlayerPosition = player.transform.position;
+        var changeInX = newPlayerPosition.x - playerPosition.x;
+        playerPosition = newPlayerPosition;
 
         var pos = transform.position;
         // A lower level has a bigger divisor, so the layer follows the player less. At level 1 a

@@ -24,7 +24,7 @@ public class PeriodicEvent : MonoBehaviour
         time = 2 * Timer + Random.Range(-Variation, Variation);
     }
 
-    IEnumerator Filt()
+    IEnumerator ShowFilter()
     {
         Filter.SetActive(true);
         // Filter stays visible for Duration plus or minus DurationVariation.
@@ -37,7 +37,7 @@ public class PeriodicEvent : MonoBehaviour
         time -= Time.deltaTime;
         if (time < 0)
         {
-            StartCoroutine(Filt());
+            StartCoroutine(ShowFilter());
             if (audioSource != null)
             {
                 audioSource.PlayOneShot(audioSource.clip);

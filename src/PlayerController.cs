@@ -60,14 +60,14 @@ public class PlayerController : MonoBehaviour
     /// <summary>
     /// Set in Start. ResetAttack does nothing before that, because sword is only assigned in Start.
     /// </summary>
-    bool initilized;
+    bool initialized;
 
     /// <summary>
     /// Clears held fire and hides the sword. A swing coroutine that is already running still
     /// finishes its wait.
     /// </summary>
     public void ResetAttack() {
-        if (!initilized) return;
+        if (!initialized) return;
         mouseHold = false;
         inAttack = false;
         sword.gameObject.SetActive(false);
@@ -76,7 +76,7 @@ public class PlayerController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        initilized = true;
+        initialized = true;
         rb = GetComponent<Rigidbody2D>();
         animator = GetComponent<Animator>();
         playerInput = GetComponent<PlayerInput>();
@@ -177,39 +177,39 @@ public class PlayerController : MonoBehaviour
         if (!inAttack && mouseHold) {
             Swing();
             var mousePosition = GameManager.GetMousePosition();
-            Vector2 direction2 = Vector2.zero;
+            Vector2 mouseDirection = Vector2.zero;
             if (Mathf.Abs(mousePosition.x - transform.position.x) > Mathf.Abs(mousePosition.y - transform.position.y)) {
                 if (mousePosition.x > transform.position.x) {
-                    direction2 = Vector2.right;
+                    mouseDirection = Vector2.right;
                 }
                 else {
-                    direction2 = Vector2.left;
+                    mouseDirection = Vector2.left;
                 }
             }
             else {
                 if (mousePosition.y > transform.position.y) {
-                    direction2 = Vector2.up;
+                    mouseDirection = Vector2.up;
                 }
                 else {
-                    direction2 = Vector2.down;
+                    mouseDirection = Vector2.down;
                 }
             }
             // Clearing stale triggers first keeps a queued movement trigger from overriding the
             // attack facing.
             ResetTriggers();
-            if (direction2 == Vector2.left) {
+            if (mouseDirection == Vector2.left) {
                 animator.SetTrigger("Left");
             }
-            else if (direction2 == Vector2.up) {
+            else if (mouseDirection == Vector2.up) {
                 animator.SetTrigger("Up");
             }
-            else if (direction2 == Vector2.down) {
+            else if (mouseDirection == Vector2.down) {
                 animator.SetTrigger("Down");
             }
             else {
                 animator.SetTrigger("Right");
             }
-            lastMouseDirection = direction2;
+            lastMouseDirection = mouseDirection;
         }
     }
 
