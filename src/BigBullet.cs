@@ -35,11 +35,10 @@ public class BigBullet : BulletController
             bulletController.Damage = BulletDamage;
             // Evenly spaced angles: with CreateBullets = 8, bullet i flies at i * 45 degrees, from
             // 0 up to 315.
-            float angle = (float)i / (float)CreateBullets * 360f;
+            float angle = (float)i / CreateBullets * 360f;
             Vector2 axis = Vector2.zero;
-            Vector2 angVector = Vector2.right;
-            axis.x = angVector.x * Mathf.Cos(angle * Mathf.Deg2Rad);
-            axis.y = angVector.x * Mathf.Sin(angle * Mathf.Deg2Rad);
+            axis.x = Mathf.Cos(angle * Mathf.Deg2Rad);
+            axis.y = Mathf.Sin(angle * Mathf.Deg2Rad);
             bulletController.Direction = axis;
 
             // Children keep the parent's category and colours so they hit the same targets and

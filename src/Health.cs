@@ -43,7 +43,7 @@ public class Health : MonoBehaviour
     public void UpdateUI()
     {
         // The float cast gives 3/10 = 0.3 rather than 0.
-        HealthUI.fillAmount = (float)Value / (float)MaxValue;
+        HealthUI.fillAmount = (float)Value / MaxValue;
 
         if (TextUI != null)
         {
