@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 14 to 17: the castle, Greg, final and ship bosses.</summary>
+/// <summary>The castle, Greg, final and ship bosses.</summary>
 public class BossTests : World
 {
     private static T Boss<T>(float x, float y, int health) where T : Enemy

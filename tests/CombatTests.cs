@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 to 13: damage over time, bullets, turrets, enemy waves.</summary>
+/// <summary>Damage over time, bullets, turrets, enemy waves.</summary>
 public class CombatTests : World
 {
     private BulletController Shoot(float x, float y, Vector2 direction, Tag.ObjectCategory attacks = Tag.ObjectCategory.Player)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 32: execution order.</summary>
+/// <summary>Execution order.</summary>
 public class ExecutionOrderTests : World
 {
     public static readonly List<string> Updated = new List<string>();

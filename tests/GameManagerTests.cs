@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 5, 23 and 28: start, menus, level select, pause, rooms, blackout, camera flip.</summary>
+/// <summary>Start, menus, level select, pause, rooms, blackout, camera flip.</summary>
 public class GameManagerTests : World
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 24 to 27 and 29 to 31: audio settings, filters, parallax, triggers, input test, random pick.</summary>
+/// <summary>Audio settings, filters, parallax, triggers, input test, random pick.</summary>
 public class MiscTests : World
 {
     [Fact]

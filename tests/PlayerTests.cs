@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-/// <summary>Jobs 6 to 9: movement, sword, hurt and death, health.</summary>
+/// <summary>Movement, sword, hurt and death, health.</summary>
 public class PlayerTests : World
 {
     public class Target : MonoBehaviour, IEnemy

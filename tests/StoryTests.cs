@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 18 to 22: companions, dialogue, cutscenes, the choice and the endings.</summary>
+/// <summary>Companions, dialogue, cutscenes, the choice and the endings.</summary>
 public class StoryTests : World
 {
     /// <summary>One part a line, each shown for half a second.</summary>
